@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Threading;
@@ -18,6 +19,7 @@ namespace AppServer
         /// Hosts AppService at net.tcp://localhost:{port}/IKBiEmpdoWCF. The database is made at
         /// the first start and outlives a restart of the host, as a real server's would.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static ServiceHost Start(int port)
         {
             if (AppService.Db == null)
