@@ -63,8 +63,8 @@ namespace AppServer
         private static object[] Query(string sql, object[] args, int max = -1)
         {
             lock (Db)
+            using (SqliteCommand command = new SqliteCommand(sql, Db))
             {
-                SqliteCommand command = new SqliteCommand(sql, Db);
                 foreach (object arg in args)
                 {
                     command.Parameters.Add(new SqliteParameter { Value = arg ?? DBNull.Value });
@@ -120,12 +120,14 @@ namespace AppServer
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             object[] rows = Query("SELECT usuario, tipo FROM usuarios WHERE usuario = ? AND clave = ?", pDataIN);
-            pDataOUT = rows.Length == 0 ? null : (object[])rows[0];
-            pStError = rows.Length == 0 ? "Usuario o clave incorrectos" : "";
             if (rows.Length == 0)
             {
+                pDataOUT = null;
+                pStError = "Usuario o clave incorrectos";
                 return 1;
             }
+            pDataOUT = (object[])rows[0];
+            pStError = "";
             user = (string)pDataOUT[0];
             return 0;
         }
