@@ -68,12 +68,16 @@ namespace KBiEmpdoBD
 #endregion Manejo Conexión
         /// <summary>
         /// Keeps both values so InicializaServer can rebuild the same channel after a connection
-        /// loss.
+        /// loss. The previous channel is aborted, as its connection may already be lost.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<ServiceReference.IKBiEmpdoWCF>(valueA, valueB).Channel;
         }
 
@@ -84,7 +88,9 @@ namespace KBiEmpdoBD
 #region Interfaces Nuevas
         /// <summary>
         /// The retrying members below repeat the call once after a reconnect. A second failure
-        /// inside a catch block is not caught again and reaches the caller as it is.
+        /// inside a catch block is not caught again and reaches the caller as it is. After a
+        /// timeout, AS_ApplyUpdates and EjecutarSQL reconnect but do not repeat the call, because
+        /// the server may already have applied it.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -128,20 +134,11 @@ namespace KBiEmpdoBD
                     return return_val;
                 }
             }
-            catch (TimeoutException)
+            catch (TimeoutException exc)
             {
                 InicializaServer();
 
-                return_val = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors,
-                        out ErrorCount, ref OwnerData);
-                if (return_val == null)
-                {
-                    return System.DBNull.Value;
-                }
-                else
-                {
-                    return return_val;
-                }
+                throw new System.Runtime.InteropServices.COMException(exc.GetType().FullName + Message);
             }
             catch (Exception exc)
             {
@@ -599,16 +596,11 @@ namespace KBiEmpdoBD
                 pDataOUT = o_data_out;
                 return resultado;
             }
-            catch (TimeoutException)
+            catch (TimeoutException exc)
             {
                 InicializaServer();
 
-                // Como la conexión se reestablecio rehago el envio del proceso
-                object[] oaT_Parameters = (object[])pDataIN;
-                object[] o_data_out;
-                int resultado = com.EjecutarSQL(oaT_Parameters, out o_data_out, out pStError);
-                pDataOUT = o_data_out;
-                return resultado;
+                throw new System.Runtime.InteropServices.COMException(exc.GetType().FullName + "  " + Message);
             }
             catch (Exception exc)
             {

@@ -48,9 +48,11 @@ namespace KBiEmpdoBD.Tests
                 string error;
                 int count;
 
+                // A timed-out EjecutarSQL or AS_ApplyUpdates reconnects but is not sent again.
                 server.Restart();
-                Assert.Equal(0, empdo.EjecutarSQL(new object[] { "SELECT nombre FROM empleados WHERE codigo = ?", 3 }, out rows, out error));
-                Assert.Equal(new object[] { new object[] { "Marta Diaz" } }, rows);
+                Assert.Throws<COMException>(() => empdo.EjecutarSQL(new object[] { "INSERT INTO salidas VALUES ('ana', 'TST61', '')" }, out rows, out error));
+                Assert.Equal(0, empdo.EjecutarSQL(new object[] { "SELECT count(*) FROM salidas WHERE programa = ?", "TST61" }, out rows, out error));
+                Assert.Equal(new object[] { new object[] { 0L } }, rows);
 
                 server.Restart();
                 rows = appServer.AS_GetRecords("empleados", -1, out count, 0, "SELECT nombre FROM empleados WHERE codigo = ?", ref parameters, ref owner);
@@ -58,8 +60,8 @@ namespace KBiEmpdoBD.Tests
 
                 server.Restart();
                 object delta = new object[] { new object[] { 61, "Olga Paz", "Tesorera" } };
-                Assert.Equal(DBNull.Value, appServer.AS_ApplyUpdates("empleados", delta, 0, out count, ref owner));
-                Assert.Equal(new object[] { 61L, "Olga Paz", "Tesorera" }, appServer.AS_RowRequest("empleados", 61, 0, ref owner));
+                Assert.Throws<COMException>(() => appServer.AS_ApplyUpdates("empleados", delta, 0, out count, ref owner));
+                Assert.Null(appServer.AS_RowRequest("empleados", 61, 0, ref owner));
 
                 server.Restart();
                 parameters = new object[] { 61 };
