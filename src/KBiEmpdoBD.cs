@@ -12,7 +12,7 @@ namespace KBiEmpdoBD
     [ComVisible(true)]
     public interface IKBiEmpdo
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String host, String port);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         System.DateTime BuscarFechaServidor();
@@ -43,8 +43,8 @@ namespace KBiEmpdoBD
         private Object g_data_in;
         private Object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
          
         /// <summary>
         /// Rebuilds the channel from the stored endpoint values and logs in again with the last
@@ -54,7 +54,7 @@ namespace KBiEmpdoBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             // A result of 1 from ProgramLogin is treated as a failed login and raised to the COM
             // caller with the server's text. Transport failures make ProgramLogin return 0, so
@@ -67,18 +67,18 @@ namespace KBiEmpdoBD
         }
 #endregion Manejo Conexión
         /// <summary>
-        /// Keeps both values so InicializaServer can rebuild the same channel after a connection
+        /// Keeps the host and port so InicializaServer can rebuild the same channel after a connection
         /// loss. The previous channel is aborted, as its connection may already be lost.
         /// </summary>
-        public void Set_Appserver(String valueA, String valueB)
+        public void Set_Appserver(String host, String port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<ServiceReference.IKBiEmpdoWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKBiEmpdoWCF>(host, port).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

@@ -7,14 +7,14 @@ namespace KactusDiscovery
 {
     /// <summary>
     /// Opens a WCF channel of contract T to the application server at
-    /// net.tcp://{valueA}:{valueB}/{name of T}: valueA is the host name, valueB the port.
+    /// net.tcp://{host}:{port}/{name of T}.
     /// </summary>
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress(string.Format("net.tcp://{0}:{1}/{2}", valueA, valueB, typeof(T).Name)));
+                new EndpointAddress(string.Format("net.tcp://{0}:{1}/{2}", host, port, typeof(T).Name)));
             KnownTypesBehavior.Apply(factory.Endpoint);
             Channel = factory.CreateChannel();
         }
