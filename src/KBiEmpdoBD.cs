@@ -525,8 +525,7 @@ namespace KBiEmpdoBD
             {
                 object[] oaT_Parameters = (object[])pDataIN;
 
-                int lresult = com.GenerarRMT(oaT_Parameters);
-                return lresult;
+                return com.GenerarRMT(oaT_Parameters);
             }
             catch (FaultException exc)
             {
