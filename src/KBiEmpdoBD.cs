@@ -421,10 +421,10 @@ namespace KBiEmpdoBD
             try
             {
                 object[] dataOUT;
-                int some = com.Generic(dataIN, out dataOUT);
+                int resultado = com.Generic(dataIN, out dataOUT);
                 pDataOUT = dataOUT;
 
-                return some;
+                return resultado;
             }
             catch (FaultException exc)
             {
