@@ -159,11 +159,11 @@ namespace KBiEmpdoBD
             // handle all the null or empty value parameters here
             if (CommandText == null)
                 CommandText = "";
-            if (((Params is System.DBNull)))
+            if (Params is System.DBNull)
                 Params = "";
 
             object[] myParams;
-            if ((Params is object[]) && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 myParams = (object[])Params;
             }
