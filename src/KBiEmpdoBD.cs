@@ -67,8 +67,8 @@ namespace KBiEmpdoBD
         }
 #endregion Manejo Conexión
         /// <summary>
-        /// Keeps the host and port so InicializaServer can rebuild the same channel after a connection
-        /// loss. The previous channel is aborted, as its connection may already be lost.
+        /// Keeps the host and port so InicializaServer can rebuild the same channel after a
+        /// connection loss. The previous channel is aborted, as its connection may already be lost.
         /// </summary>
         public void Set_Appserver(String host, String port)
         {
